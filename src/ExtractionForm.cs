@@ -12,7 +12,6 @@ namespace Quatezo.DownloadManager
     /// </summary>
     public class ExtractionForm : Form
     {
-        private SieFile _file;
         private SieChannel _channel;
 
         /// <summary>
@@ -23,7 +22,6 @@ namespace Quatezo.DownloadManager
         {
             InitializeComponent();
 
-            _file = file;
             _channel = channel;
 
             string name = Path.GetFileNameWithoutExtension(file.FileName) + "_" + channel.Name;
