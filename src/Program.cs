@@ -44,5 +44,17 @@ namespace Quatezo.DownloadManager
         {
             Process.Start(Application.ExecutablePath, "\"" + filename + "\"");
         }
+
+        /// <summary>
+        /// Opens a document or URL with the program the system has for it.
+        /// </summary>
+        public static void OpenDocument(string target)
+        {
+            // Mono's shell execute never reaches xdg-open, so on Unix it is started as a program.
+            if (Environment.OSVersion.Platform == PlatformID.Unix)
+                Process.Start("xdg-open", "\"" + target + "\"");
+            else
+                Process.Start(target);
+        }
     }
 }

@@ -254,7 +254,7 @@ namespace Quatezo.DownloadManager
         /// </summary>
         private void OnVisitWebsiteClick(object sender, EventArgs e)
         {
-            Process.Start("http://www.vendor.example/");
+            Program.OpenDocument("http://www.vendor.example/");
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Quatezo.DownloadManager
         {
             // The help file is looked up next to the executing assembly, not in the working
             // directory.
-            Process.Start(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "XR-download-manager-Help.chm"));
+            Program.OpenDocument(Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "XR-download-manager-Help.chm"));
         }
 
         #region Private Methods

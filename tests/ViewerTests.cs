@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using BrightIdeasSoftware;
 using Quatezo.DownloadManager.libsie;
@@ -81,6 +83,42 @@ namespace Quatezo.DownloadManager.Tests
             }
 
             Assert.Equal("Engine started\nLap one\nEngine stopped\n", File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void ViewHelpAndVisitWebsiteHandTheirTargetsToXdgOpen()
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string opened = Path.Combine(folder, "opened");
+            string script = Path.Combine(folder, "xdg-open");
+            File.WriteAllText(script, "#!/bin/sh\necho \"$@\" >> \"" + opened + "\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+
+            try
+            {
+                using (SieFileDialog dialog = new SieFileDialog(LibsieTests.SamplePath))
+                {
+                    foreach (string item in new[] { "viewhelpToolStripMenuItem", "_menuStrip_Help_SeldavikWebsite" })
+                    {
+                        int count = File.Exists(opened) ? File.ReadAllLines(opened).Length : 0;
+                        Field<ToolStripMenuItem>(dialog, item).PerformClick();
+                        for (int wait = 0; wait < 50 && (!File.Exists(opened) || File.ReadAllLines(opened).Length == count); wait++)
+                            Thread.Sleep(100);
+                    }
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+
+            Assert.Equal(new[]
+            {
+                Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "XR-download-manager-Help.chm"),
+                "http://www.vendor.example/",
+            }, File.ReadAllLines(opened));
         }
 
         [Fact]
