@@ -100,11 +100,11 @@ namespace Quatezo.DownloadManager.Tests
             {
                 using (SieFileDialog dialog = new SieFileDialog(LibsieTests.SamplePath))
                 {
-                    foreach (string item in new[] { "viewhelpToolStripMenuItem", "_menuStrip_Help_SeldavikWebsite" })
+                    string[] items = { "viewhelpToolStripMenuItem", "_menuStrip_Help_SeldavikWebsite" };
+                    for (int i = 0; i < items.Length; i++)
                     {
-                        int count = File.Exists(opened) ? File.ReadAllLines(opened).Length : 0;
-                        Field<ToolStripMenuItem>(dialog, item).PerformClick();
-                        for (int wait = 0; wait < 50 && (!File.Exists(opened) || File.ReadAllLines(opened).Length == count); wait++)
+                        Field<ToolStripMenuItem>(dialog, items[i]).PerformClick();
+                        for (int wait = 0; wait < 50 && (!File.Exists(opened) || File.ReadAllLines(opened).Length <= i); wait++)
                             Thread.Sleep(100);
                     }
                 }
