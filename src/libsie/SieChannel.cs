@@ -53,6 +53,7 @@ namespace Quatezo.DownloadManager.libsie
         protected virtual void Dispose(bool disposing)
         {
             libsie.sie_release(_handle);
+            _handle = IntPtr.Zero;
         }
         #endregion
 
