@@ -35,7 +35,7 @@ CHANNELS = [
       [b"$GPGGA,123520,4807.040,N,01131.002,E,1,08,0.9,545.5,M,46.9,M,,*41\r\n"]]),
     ("Log", 6, tags(core__description="Operator notes", quatezo__message_format="text/plain", core__sample_rate="2"),
      [[b"Engine started\n", b"Lap one\n"], [b"Engine stopped\n"]]),
-    ("Temperature", 7, tags(core__description="Coolant temperature", data_type="float64", core__sample_rate="10")
+    ("Temperature", 7, tags(core__description="Coolant temperature", data_type="float64", core__sample_rate="12.5")
      + '<dim index="1"><tag id="quatezo:message_format">text/plain</tag></dim>', []),
 ]
 

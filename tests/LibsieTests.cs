@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Quatezo.DownloadManager.libsie;
 using Xunit;
 
@@ -17,6 +19,10 @@ namespace Quatezo.DownloadManager.Tests
             SieFile file = new SieFile(SamplePath, context, libsie.libsie.sie_file_open(context, SamplePath));
 
             string[] rows = file.Channels.Select(c => string.Join("|", c.Name, c.Description, c.SampleRate, SieFileDialog.GetRawType(c))).ToArray();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            double? commaCultureRate = file.Channels.Last().SampleRate;
+            Thread.CurrentThread.CurrentCulture = culture;
 
             Assert.Equal(new[]
             {
@@ -25,8 +31,9 @@ namespace Quatezo.DownloadManager.Tests
                 "Camera|Front camera|30|Video",
                 "GPS|Receiver position||GPS",
                 "Log|Operator notes|2|Text",
-                "Temperature|Coolant temperature|10|",
+                "Temperature|Coolant temperature|12.5|",
             }, rows);
+            Assert.Equal(12.5, commaCultureRate);
         }
 
         [Fact]

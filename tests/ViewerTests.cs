@@ -37,7 +37,7 @@ namespace Quatezo.DownloadManager.Tests
                     "Camera|Front camera|30|Video|Video",
                     "GPS|Receiver position|Async|GPS|GPS",
                     "Log|Operator notes|2|Text|Text",
-                    "Temperature|Coolant temperature|10|N/A|",
+                    "Temperature|Coolant temperature|12.5|N/A|",
                 }, rows);
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json.Linq;
 
@@ -172,7 +173,7 @@ namespace Quatezo.DownloadManager.libsie
                         JObject obj = JObject.Parse(tag.Value);
                         JToken token = obj["sample_rate_legacy_uncorrected"];
 
-                        if (token != null && double.TryParse(token.ToString(), out fs))
+                        if (token != null && double.TryParse(Convert.ToString(token, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fs))
                             return fs;
                     }
                     catch (Exception)
@@ -183,7 +184,7 @@ namespace Quatezo.DownloadManager.libsie
 
                 tag = Tag("core:sample_rate");
 
-                if (tag == null || !double.TryParse(tag.Value, out fs))
+                if (tag == null || !double.TryParse(tag.Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out fs))
                     return null;
 
                 return fs;
