@@ -108,7 +108,7 @@ namespace Quatezo.DownloadManager
                             for (long row = 0; row < rows; row++)
                             {
                                 libsie.libsie.sie_raw message = (libsie.libsie.sie_raw)Marshal.PtrToStructure(new IntPtr(raw.ToInt64() + row * rowSize), typeof(libsie.libsie.sie_raw));
-                                byte[] buffer = new byte[(long)(ulong)message.size];
+                                byte[] buffer = new byte[(ulong)message.size];
 
                                 Marshal.Copy(message.ptr, buffer, 0, buffer.Length);
                                 stream.Write(buffer, 0, buffer.Length);
